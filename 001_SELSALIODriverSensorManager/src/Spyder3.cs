@@ -1,0 +1,202 @@
+using System.Runtime.InteropServices;
+using System.Text;
+using SELSALIO.Driver.IPlugIn;
+using System.Threading;
+namespace SELSALIO.Driver.SensorManager
+{
+    /// <summary>
+    /// ISensor over the native Spyder3.dll. A native byte result counts as success only when it
+    /// equals 1. Any other value fetches the detailed error, and the method returns false.
+    /// </summary>
+    public class Spyder3 : ISensor
+    {
+        public string lblLightLevel = "Light level: ";
+        private delegate void LightLevelHandler(string level);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_Authorize(string key, int device);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_Startup(ref CV_VendorData_S vendorData);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern void S3_Shutdown();
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_GetXYZ(ushort frame, out int X, out int Y, out int Z);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern uint S3_GetDetailedError(out byte error);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_SetLED(byte mode, ushort rate);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_ReadAmbientLightLevel(ref ushort lux);
+        [DllImport("ExternalLibrary\\Spyder3.dll")]
+        public static extern byte S3_WriteAmbientLightControlRegVal(byte val);
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+        public static extern int FormatMessage(int dwFlags, string lpSource, int dwMessageId, int dwLanguageId, StringBuilder lpBuffer, int nSize, string[] Arguments);
+        public string GetSensorType() => StringTable.Get(138);
+        private string FormatErrorCode(uint o) => StringTable.Get(156) + o.ToString(StringTable.Get(200));
+        public bool Initialize()
+        {
+            CV_VendorData_S vendorData = new CV_VendorData_S();
+            byte num = S3_Startup(ref vendorData);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            // Authorization is only reached after a successful startup. The first failing step
+            // ends Initialize with false, and later steps never run.
+            num = S3_Authorize(StringTable.Get(206), 1);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            num = S3_SetLED(1, byte.MaxValue);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            // Keeps LED mode 1 for one second before mode 2 is set.
+            Thread.Sleep(1000);
+            num = S3_SetLED(2, 0);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            // Register value 3 is written before the one-second wait and the ambient read, and
+            // value 0 after them.
+            num = S3_WriteAmbientLightControlRegVal(3);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            Thread.Sleep(1000);
+            ushort lux = 0;
+            // This read must succeed for Initialize to return true.
+            num = S3_ReadAmbientLightLevel(ref lux);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            num = S3_WriteAmbientLightControlRegVal(0);
+            if (num != 1)
+            {
+                byte error;
+                uint e = S3_GetDetailedError(out error);
+                return false;
+            }
+            return true;
+        }
+        public void Release()
+        {
+            // The LED is set to mode 0 before shutdown. Neither result is checked, so Release
+            // cannot signal failure.
+            S3_SetLED(0, 0);
+            S3_Shutdown();
+        }
+        public bool Measure(out float X, out float Y, out float Z)
+        {
+            ushort frame = 60;
+            // 2 * 60 = 120 is the frame value passed to S3_GetXYZ.
+            ushort frame1 = (ushort) (2 * (int) frame);
+            float num1 = 0;
+            float num2;
+
+            // Out parameters must be assigned before any return, so a failed read leaves X, Y and
+            // Z at 0.
+            Z = num2 = num1;
+            Y = num2 = num2;
+            X = num2;
+            int X1;
+            int Y1;
+            int Z1;
+            byte xyz = S3_GetXYZ(frame1, out X1, out Y1, out Z1);
+            if (xyz != 1)
+            {
+                byte error;
+                uint num3 = S3_GetDetailedError(out error);
+                return false;
+            }
+            // Dividing by 1000f makes this float division, so fractions survive: a raw 95047
+            // becomes 95.047.
+            X = X1 / 1000f;
+            Y = Y1 / 1000f;
+            Z = Z1 / 1000f;
+            return true;
+        }
+        public bool Measure(out float X, out float Y, out float Z, int measureCount)
+        {
+            ushort frame = 60;
+            ushort frame1 = (ushort) (2 * (int) frame);
+            int X1;
+            int Y1;
+            int Z1;
+            float num1 = 0;
+            float num2;
+
+            Z = num2 = num1;
+            Y = num2 = num2;
+            X = num2;
+            float[] numArray1 = new float[measureCount];
+            float[] numArray2 = new float[measureCount];
+            float[] numArray3 = new float[measureCount];
+            // A failed read aborts the whole series. The outputs stay 0 and no partial average is
+            // returned.
+            for (int index = 0; index < measureCount; ++index)
+            {
+                byte xyz = S3_GetXYZ(frame1, out X1, out Y1, out Z1);
+                if (xyz != 1)
+                {
+                    byte error;
+                    uint num3 = S3_GetDetailedError(out error);
+                    return false;
+                }
+                numArray1[index] = X1 / 1000f;
+                numArray2[index] = Y1 / 1000f;
+                numArray3[index] = Z1 / 1000f;
+            }
+            X = AverageTrimmed(numArray1);
+            Y = AverageTrimmed(numArray2);
+            Z = AverageTrimmed(numArray3);
+            return true;
+        }
+        /// <summary>
+        /// Averages one axis of a series, dropping one highest and one lowest value. A zero-length
+        /// array gives 0/0, which is NaN.
+        /// </summary>
+        private float AverageTrimmed(float[] values)
+        {
+            float[] numArray = values;
+            float num1 = 0.0f;
+            float num2 = 0.0f;
+            float num3 = 10000f;
+            for (int index = 0; index < numArray.Length; ++index)
+            {
+                num1 += numArray[index];
+                if ((double) num3 > (double) numArray[index])
+                    num3 = numArray[index];
+                if ((double) num2 < (double) numArray[index])
+                    num2 = numArray[index];
+            }
+            // Trimming needs at least 5 readings so that at least 3 remain; below that the plain
+            // mean is used. Example: 1, 2, 3, 4, 10 sums to 20, minus max 10 and min 1 leaves 9,
+            // and 9 / 3 = 3.
+            if (numArray.Length >= 5)
+            {
+                num1 = num1 - num2 - num3;
+                num1 /= (float) (numArray.Length - 2);
+            }
+            else
+                num1 /= (float) numArray.Length;
+            return num1;
+        }
+    }
+}
