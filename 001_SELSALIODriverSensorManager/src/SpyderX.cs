@@ -147,7 +147,7 @@ namespace SELSALIO.Driver.SensorManager
         /// Averages one axis, dropping one highest and one lowest value. A zero-length array gives
         /// 0/0, which is NaN.
         /// </summary>
-        private float AverageTrimmed(float[] values)
+        internal static float AverageTrimmed(float[] values)
         {
             float[] numArray = values;
             float num1 = 0.0f;

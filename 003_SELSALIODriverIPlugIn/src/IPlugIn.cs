@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Threading;
 
 namespace SELSALIO.Driver.IPlugIn
 {
@@ -18,7 +19,15 @@ namespace SELSALIO.Driver.IPlugIn
         Target_Sensor,
         Target_DB,
         Target_Resonse,
-        Target_NA
+        Target_NA,
+        UI_UPDATE
+    }
+
+    public enum EventModule
+    {
+        MD_Sensor_Manager,
+        MD_UI_Manager,
+        MD_Camera_Manager
     }
 
     /// <summary>
@@ -34,6 +43,24 @@ namespace SELSALIO.Driver.IPlugIn
         public double width;
         public double height;
         public int ImageIdx;
+    }
+
+    /// <summary>
+    /// The one request/answer object between the host and the plug-ins. Each instance carries its
+    /// own WaitingHandle, which a handler sets once the answer is written.
+    /// </summary>
+    public class CommonEventArgs : System.EventArgs
+    {
+        public EventModule Source;
+        public EventModule Destination;
+        public EventTarget EventTarget;
+        public string Feature;
+        public string Command;
+        public object Data;
+        public object Result;
+        public object Result2;
+        public DisplayWallInfo WallInfo;
+        public AutoResetEvent WaitingHandle = new AutoResetEvent(false);
     }
 
 
