@@ -31,6 +31,11 @@ int WBS_Close(void)
     return WBS_RETURN_OK;
 }
 
+static int check_open(void)
+{
+    return opened ? WBS_RETURN_OK : WBS_RETURN_CAMERA_ERROR;
+}
+
 static int check_wall(WallInfo wallInfo)
 {
     if (!opened)
@@ -40,22 +45,22 @@ static int check_wall(WallInfo wallInfo)
 
 int WBS_LiveView(int control)
 {
-    return opened ? WBS_RETURN_OK : WBS_RETURN_CAMERA_ERROR;
+    return check_open();
 }
 
 int WBS_CameraSetup(void)
 {
-    return WBS_LiveView(1);
+    return check_open();
 }
 
 int WBS_DetectReflect(void)
 {
-    return WBS_LiveView(1);
+    return check_open();
 }
 
 int WBS_DetectReflectAdaptive(void)
 {
-    return WBS_LiveView(1);
+    return check_open();
 }
 
 int WBS_Measure(WallInfo wallInfo)
