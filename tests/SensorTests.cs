@@ -56,15 +56,13 @@ namespace SELSALIO.Tests
         [InlineData(typeof(Spyder4))]
         [InlineData(typeof(Spyder5))]
         [InlineData(typeof(SpyderX))]
-        public void SpyderMeasuresBehindTheLicenceCheck(Type type)
+        public void SpyderStopsAtTheLicenceCheck(Type type)
         {
             var sensor = (ISensor)Activator.CreateInstance(type);
             float X, Y, Z;
             Readings("95.047 100.0 108.883");
             Assert.False(sensor.Initialize());
-            AssertMeasures(sensor);
 
-            NoDevice();
             Assert.False(sensor.Measure(out X, out Y, out Z));
             AssertXYZ(0f, 0f, 0f, X, Y, Z);
             Assert.False(sensor.Measure(out X, out Y, out Z, 5));

@@ -2,9 +2,10 @@
    machine: built with -DS3 as Spyder3.dll (S3_ calls), with -DDC as Spyder4.dll and dccmtr.dll
    (DC_ calls) and with -DDCX as dcxmtr.dll (DCX_ calls). Each call returns 1 on success and 0 on
    failure, after which GetDetailedError reports a nonzero error. Startup, the LED, ambient-light
-   and calibration-mode calls succeed while a device is connected (readings.c); GetXYZ gives the
-   next reading in thousandths. Authorize is the vendor's licence check: it always refuses. */
-#include <math.h>
+   and calibration-mode calls succeed while a device is connected (readings.c). Authorize is the
+   vendor's licence check: it always refuses, so GetXYZ, which needs it to have succeeded, gives no
+   reading: it fails with the not-authorized error while a device is connected, else with the
+   no-device error. */
 #include "readings.h"
 
 #if defined(S3)
@@ -31,21 +32,15 @@ static unsigned char connected(void)
     return result(readings_connected() ? 0 : NO_DEVICE);
 }
 
-static unsigned char get_xyz(int *X, int *Y, int *Z)
+static unsigned char get_xyz(void)
 {
-    double xyz[3];
-    if (!readings_next(xyz))
-        return result(NO_DEVICE);
-    *X = (int)lround(xyz[0] * 1000);
-    *Y = (int)lround(xyz[1] * 1000);
-    *Z = (int)lround(xyz[2] * 1000);
-    return result(0);
+    return result(readings_connected() ? NOT_AUTHORIZED : NO_DEVICE);
 }
 
 #if defined(DCX)
 unsigned char DCX_Authorize(const char *key) { return result(NOT_AUTHORIZED); }
 unsigned char DCX_Startup(void *vendorData, unsigned short pid) { return connected(); }
-unsigned char DCX_GetXYZ(int *X, int *Y, int *Z) { return get_xyz(X, Y, Z); }
+unsigned char DCX_GetXYZ(int *X, int *Y, int *Z) { return get_xyz(); }
 #else
 unsigned char FN(Authorize)(const char *key, int device) { return result(NOT_AUTHORIZED); }
 #if defined(S3)
@@ -53,7 +48,7 @@ unsigned char S3_Startup(void *vendorData) { return connected(); }
 #else
 unsigned char DC_Startup(void *vendorData, unsigned short pid) { return connected(); }
 #endif
-unsigned char FN(GetXYZ)(unsigned short frame, int *X, int *Y, int *Z) { return get_xyz(X, Y, Z); }
+unsigned char FN(GetXYZ)(unsigned short frame, int *X, int *Y, int *Z) { return get_xyz(); }
 #endif
 
 #if !defined(S3)
