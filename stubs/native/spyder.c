@@ -34,7 +34,7 @@ static unsigned char connected(void)
 
 static unsigned char get_xyz(void)
 {
-    return result(readings_connected() ? NOT_AUTHORIZED : NO_DEVICE);
+    return connected() && result(NOT_AUTHORIZED);
 }
 
 #if defined(DCX)
