@@ -23,6 +23,8 @@ namespace SELSALIO.Tests
         {
             var service = new CameraWBService(new CameraInterface());
 
+            // A camera index that is not an int opens nothing.
+            Assert.Equal(CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR, service.WBS_OpenControl("0"));
             Assert.Equal(CameraManagerObject.WBS_RETURN_CAMERA_ERROR, service.WBS_OpenControl(1));
             Assert.Equal(CameraManagerObject.WBS_RETURN_OK, service.WBS_OpenControl(0));
             // Already open: camera 1 is not asked for again.
@@ -34,6 +36,7 @@ namespace SELSALIO.Tests
             Assert.Equal(CameraManagerObject.WBS_RETURN_INPUT_ERROR, service.WBS_DetectMonitorMultiControl(Wall(2, 3, 0, 0, 6)));
             Assert.Equal(CameraManagerObject.WBS_RETURN_OK, service.WBS_MeasureControl(Wall(2, 3, 0, 0, 0)));
             Assert.Equal(CameraManagerObject.WBS_RETURN_INPUT_ERROR, service.WBS_MeasureControl(Wall(0, 3, 0, 0, 0)));
+            Assert.Equal(CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR, service.WBS_MeasureControl(new CommonEventArgs()));
 
             Assert.Equal(CameraManagerObject.WBS_RETURN_OK, service.WBS_CloseControl());
             Assert.Equal(CameraManagerObject.WBS_RETURN_CAMERA_ERROR, service.WBS_DetectReflectControl());

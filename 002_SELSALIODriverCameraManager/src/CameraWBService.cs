@@ -9,8 +9,9 @@ namespace SELSALIO.Driver.CameraManager
 {
     /// <summary>
     /// Thin wrappers over the native library. Each returns the native status, where 0 means success
-    /// as the open check assumes. If a native call throws, the exception is swallowed and the
-    /// wrapper returns 0, or the earlier status when it throws after that.
+    /// as the open check assumes. If a native call or its argument throws, the exception is
+    /// swallowed and the wrapper returns WBS_RETURN_UNKNOWN_ERROR, or the earlier status when it
+    /// throws after that.
     /// </summary>
     public class CameraWBService
     {
@@ -101,7 +102,6 @@ namespace SELSALIO.Driver.CameraManager
             cameraInterface = handle;
             sharedDataWorker.WorkerSupportsCancellation = true;
             sharedDataWorker.DoWork += new DoWorkEventHandler(SharedDataWorker_DoWork);
-            isOpened = false;
         }
 
         // 초기화 함수
@@ -133,8 +133,8 @@ namespace SELSALIO.Driver.CameraManager
                     }
                 }
             }
-            catch (AccessViolationException) { }
-            catch (Exception) { }
+            catch (AccessViolationException) { num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR; }
+            catch (Exception) { num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR; }
             return num;
         }
 
@@ -153,15 +153,15 @@ namespace SELSALIO.Driver.CameraManager
                     isOpened = false;
                 }
             }
-            catch (AccessViolationException) { }
-            catch (Exception) { }
+            catch (AccessViolationException) { num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR; }
+            catch (Exception) { num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR; }
             return num;
         }
 
         // 리얼뷰 함수
         public int WBS_LiveViewControl(int control)
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 // 외부 dll 처리 함수
@@ -215,8 +215,12 @@ namespace SELSALIO.Driver.CameraManager
                     return;
                 }
                 // 공유메모리 데이터 추출
-                this.sharedMemory.CreateViewStream(0L, 800L).Read(this.headerBuffer, 0, 800);
-                this.sharedMemory.CreateViewStream(800L, 720000L).Read(this.imageBuffer, 0, 720000);
+                using (MemoryMappedViewStream headerStream = this.sharedMemory.CreateViewStream(0L, 800L))
+                using (MemoryMappedViewStream imageStream = this.sharedMemory.CreateViewStream(800L, 720000L))
+                {
+                    headerStream.Read(this.headerBuffer, 0, 800);
+                    imageStream.Read(this.imageBuffer, 0, 720000);
+                }
                 commonEventArgs.Result = this.headerBuffer;
                 commonEventArgs.Result2 = this.imageBuffer;
                 this.cameraInterface.Response(commonEventArgs);
@@ -230,11 +234,17 @@ namespace SELSALIO.Driver.CameraManager
         /// </summary>
         private void ReadSharedData()
         {
-            this.sharedMemory = MemoryMappedFile.OpenExisting(lKHCpspx5c2gMxonRZ.LUgJt3nLIoZdcBxJGU.eXeQ6Xrbl(572));
+            // This mapping is closed after the read; the worker's, in the sharedMemory field, stays
+            // open.
+            using (MemoryMappedFile sharedMemory = MemoryMappedFile.OpenExisting(lKHCpspx5c2gMxonRZ.LUgJt3nLIoZdcBxJGU.eXeQ6Xrbl(572)))
+            using (MemoryMappedViewStream headerStream = sharedMemory.CreateViewStream(0L, 800L))
+            using (MemoryMappedViewStream imageStream = sharedMemory.CreateViewStream(800L, 720000L))
+            {
+                headerStream.Read(this.headerBuffer, 0, 800);
+                imageStream.Read(this.imageBuffer, 0, 720000);
+            }
             CommonEventArgs obj = new CommonEventArgs();
             obj.Feature = lKHCpspx5c2gMxonRZ.LUgJt3nLIoZdcBxJGU.eXeQ6Xrbl(602);
-            this.sharedMemory.CreateViewStream(0L, 800L).Read(this.headerBuffer, 0, 800);
-            this.sharedMemory.CreateViewStream(800L, 720000L).Read(this.imageBuffer, 0, 720000);
             obj.Result = this.headerBuffer;
             obj.Result2 = this.imageBuffer;
             this.cameraInterface.Response(obj);
@@ -242,7 +252,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_CameraSetupControl()
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 num = WBS_CameraSetup();
@@ -255,7 +265,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_DetectMonitorControl(CommonEventArgs args)
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
@@ -277,7 +287,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_DetectReflectControl()
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 num = WBS_DetectReflect();
@@ -290,7 +300,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_MeasureControl(CommonEventArgs args)
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
@@ -314,7 +324,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_DetectMonitorMultiControl(CommonEventArgs args)
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
@@ -335,7 +345,7 @@ namespace SELSALIO.Driver.CameraManager
 
         public int WBS_DetectReflectAdaptiveControl(CommonEventArgs args)
         {
-            int num = 0;
+            int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
                 num = WBS_DetectReflectAdaptive();
@@ -347,7 +357,7 @@ namespace SELSALIO.Driver.CameraManager
         }
 
         /// <summary>
-        /// Replaces the sharedMemory field, which the read paths also reassign.
+        /// Replaces the sharedMemory field, which the streaming worker also reassigns.
         /// </summary>
         public void CreateSharedMemory(string mapName, long capacity)
         {
