@@ -50,6 +50,7 @@ namespace SELSALIO.Driver.SensorManager
                     _ca.RemoteMode = 1;
 
                     Marshal.ReleaseComObject(_ca200);
+                    _ca200 = (Ca200)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("76C283D3-AFB2-4468-9A83-41C4ADB13D2C")));
 
                     _ca200.AutoConnect();
                     _ca = _ca200.SingleCa;

@@ -49,6 +49,7 @@ namespace SELSALIO.Driver.SensorManager
             {
                 byte error;
                 uint e = S3_GetDetailedError(out error);
+                S3_Shutdown();
                 return false;
             }
             num = S3_SetLED(1, byte.MaxValue);

@@ -50,6 +50,7 @@ namespace SELSALIO.Driver.SensorManager
             {
                 byte error;
                 uint e = DC_GetDetailedError(out error);
+                DC_Shutdown();
                 return false;
             }
             num = DC_SetLED(1, byte.MaxValue);

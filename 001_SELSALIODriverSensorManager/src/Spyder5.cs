@@ -51,6 +51,7 @@ namespace SELSALIO.Driver.SensorManager
             {
                 byte error;
                 uint e = DC_GetDetailedError(out error);
+                DC_Shutdown();
                 return false;
             }
             // A 200 ms pause separates authorization from the first LED command.

@@ -50,6 +50,7 @@ namespace SELSALIO.Driver.SensorManager
             {
                 byte error;
                 uint e = DCX_GetDetailedError(out error);
+                DCX_Shutdown();
                 return false;
             }
             Thread.Sleep(200);
@@ -60,6 +61,7 @@ namespace SELSALIO.Driver.SensorManager
             {
                 byte error;
                 uint e = DCX_GetDetailedError(out error);
+                DCX_Shutdown();
                 return false;
             }
             Thread.Sleep(1000);
