@@ -31,7 +31,7 @@ namespace WB_Message_WPF
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
     }

@@ -148,7 +148,7 @@ namespace WB_Message_WPF
             try
             {
                 // All fields are parsed before anything is sent, so a non-numeric field aborts
-                // every send through the catch below.
+                // every send through the catch below, which shows the error.
                 int r = Utils.GetIntByString(R.Text, 192);
                 int g = Utils.GetIntByString(G.Text, 192);
                 int b = Utils.GetIntByString(this.B.Text, 192);
@@ -193,7 +193,7 @@ namespace WB_Message_WPF
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -231,7 +231,7 @@ namespace WB_Message_WPF
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
 
         }
