@@ -158,8 +158,8 @@ namespace SELSALIO.Driver.SensorManager
         }
 
         /// <summary>
-        /// Takes measureCount readings and combines each axis with RMS. Zero gives NaN, and a
-        /// negative count throws OverflowException, which is not caught here.
+        /// Takes measureCount readings and combines each axis with a trimmed mean. Zero gives NaN,
+        /// and a negative count throws OverflowException, which is not caught here.
         /// </summary>
         public bool Measure(out float X, out float Y, out float Z, int measureCount)
         {
@@ -190,9 +190,9 @@ namespace SELSALIO.Driver.SensorManager
                     z[i] = (float)_probe.Z;
                 }
 
-                X = RMS(x);
-                Y = RMS(y);
-                Z = RMS(z);
+                X = AverageTrimmed(x);
+                Y = AverageTrimmed(y);
+                Z = AverageTrimmed(z);
 
                 return true;
             }
@@ -233,12 +233,11 @@ namespace SELSALIO.Driver.SensorManager
         }
 
         /// <summary>
-        /// Returns a trimmed arithmetic mean, not a root mean square. For example, {1,2,3,4,10}
-        /// drops 10 and 1, giving 9/3 = 3.
+        /// Returns a trimmed arithmetic mean. For example, {1,2,3,4,10} drops 10 and 1, giving
+        /// 9/3 = 3.
         /// </summary>
-        private float RMS(float[] data)
+        private float AverageTrimmed(float[] values)
         {
-            float[] values = data;
             float sum = 0;
             // These seeds assume readings fall between 0 and 10000. Outside that range, the seed
             // rather than a reading is subtracted.

@@ -10,19 +10,19 @@ namespace SELSALIO.Driver.SensorManager
         public static bool Measure(ISensor sensor, out float X, out float Y, out float Z, int count)
         {
             X = Y = Z = 0;
-            float[] numArray1 = new float[count];
-            float[] numArray2 = new float[count];
-            float[] numArray3 = new float[count];
+            float[] x = new float[count];
+            float[] y = new float[count];
+            float[] z = new float[count];
             // A failed read aborts the whole series. The outputs stay 0 and no partial average is
             // returned.
             for (int index = 0; index < count; ++index)
             {
-                if (!sensor.Measure(out numArray1[index], out numArray2[index], out numArray3[index]))
+                if (!sensor.Measure(out x[index], out y[index], out z[index]))
                     return false;
             }
-            X = SpyderX.AverageTrimmed(numArray1);
-            Y = SpyderX.AverageTrimmed(numArray2);
-            Z = SpyderX.AverageTrimmed(numArray3);
+            X = SpyderX.AverageTrimmed(x);
+            Y = SpyderX.AverageTrimmed(y);
+            Z = SpyderX.AverageTrimmed(z);
             return true;
         }
     }

@@ -109,17 +109,11 @@ namespace SELSALIO.Driver.SensorManager
         }
         public bool Measure(out float X, out float Y, out float Z)
         {
-            ushort frame = 60;
-            // 2 * 60 = 120 is the frame value passed to DC_GetXYZ.
-            ushort frame1 = (ushort) (2 * (int) frame);
-            float num1 = 0;
-            float num2;
+            ushort frame = 120;
             
             // Out parameters must be assigned before any return, so any failure leaves X, Y and Z
             // at 0.
-            Z = num2 = num1;
-            Y = num2 = num2;
-            X = num2;
+            X = Y = Z = 0;
             // Calibration mode 2 is selected on every call before reading. If that fails, no
             // reading is taken.
             byte num3 = DC_UseCalibration(2U);
@@ -132,7 +126,7 @@ namespace SELSALIO.Driver.SensorManager
             int X1;
             int Y1;
             int Z1;
-            byte xyz = DC_GetXYZ(frame1, out X1, out Y1, out Z1);
+            byte xyz = DC_GetXYZ(frame, out X1, out Y1, out Z1);
             if (xyz != 1)
             {
                 byte error;
@@ -148,14 +142,9 @@ namespace SELSALIO.Driver.SensorManager
         }
         public bool Measure(out float X, out float Y, out float Z, int count)
         {
-            ushort frame = 60;
-            ushort frame1 = (ushort) (2 * (int) frame);
-            float num1 = 0;
-            float num2;
+            ushort frame = 120;
             
-            Z = num2 = num1;
-            Y = num2 = num2;
-            X = num2;
+            X = Y = Z = 0;
             // Mode 2 is selected once for the whole series, not before each reading.
             byte num3 = DC_UseCalibration(2U);
             if (num3 != 1)
@@ -164,9 +153,9 @@ namespace SELSALIO.Driver.SensorManager
                 uint num4 = DC_GetDetailedError(out error);
                 return false;
             }
-            float[] numArray1 = new float[count];
-            float[] numArray2 = new float[count];
-            float[] numArray3 = new float[count];
+            float[] x = new float[count];
+            float[] y = new float[count];
+            float[] z = new float[count];
             // A failed read aborts the whole series. The outputs stay 0 and no partial average is
             // returned.
             for (int index = 0; index < count; ++index)
@@ -174,20 +163,20 @@ namespace SELSALIO.Driver.SensorManager
                 int X1;
                 int Y1;
                 int Z1;
-                byte xyz = DC_GetXYZ(frame1, out X1, out Y1, out Z1);
+                byte xyz = DC_GetXYZ(frame, out X1, out Y1, out Z1);
                 if (xyz != 1)
                 {
                     byte error;
                     uint num5 = DC_GetDetailedError(out error);
                     return false;
                 }
-                numArray1[index] = X1 / 1000f;
-                numArray2[index] = Y1 / 1000f;
-                numArray3[index] = Z1 / 1000f;
+                x[index] = X1 / 1000f;
+                y[index] = Y1 / 1000f;
+                z[index] = Z1 / 1000f;
             }
-            X = AverageTrimmed(numArray1);
-            Y = AverageTrimmed(numArray2);
-            Z = AverageTrimmed(numArray3);
+            X = AverageTrimmed(x);
+            Y = AverageTrimmed(y);
+            Z = AverageTrimmed(z);
             return true;
         }
         /// <summary>
@@ -196,28 +185,27 @@ namespace SELSALIO.Driver.SensorManager
         /// </summary>
         private float AverageTrimmed(float[] values)
         {
-            float[] numArray = values;
-            float num1 = 0.0f;
-            float num2 = 0.0f;
-            float num3 = 10000f;
-            for (int index = 0; index < numArray.Length; ++index)
+            float sum = 0.0f;
+            float max = 0.0f;
+            float min = 10000f;
+            for (int index = 0; index < values.Length; ++index)
             {
-                num1 += numArray[index];
-                if ((double) num3 > (double) numArray[index])
-                    num3 = numArray[index];
-                if ((double) num2 < (double) numArray[index])
-                    num2 = numArray[index];
+                sum += values[index];
+                if (min > values[index])
+                    min = values[index];
+                if (max < values[index])
+                    max = values[index];
             }
             // Trimming needs at least 5 readings so that at least 3 remain; below that the plain
             // mean is used. Example: 1, 2, 3, 4, 10 gives (20 - 10 - 1) / 3 = 3.
-            if (numArray.Length >= 5)
+            if (values.Length >= 5)
             {
-                num1 = num1 - num2 - num3;
-                num1 /= (float) (numArray.Length - 2);
+                sum = sum - max - min;
+                sum /= values.Length - 2;
             }
             else
-                num1 /= (float) numArray.Length;
-            return num1;
+                sum /= values.Length;
+            return sum;
         }
     }
 }

@@ -73,14 +73,7 @@ namespace SELSALIO.Driver.SensorManager
         public void Release() => DCX_Shutdown();
         public bool Measure(out float X, out float Y, out float Z)
         {
-            ushort frame = 60;
-            ushort frame1 = (ushort) (2 * (int) frame);
-            float num1 = 0;
-            float num2;
-            
-            Z = num2 = num1;
-            Y = num2 = num2;
-            X = num2;
+            X = Y = Z = 0;
             // The single reading selects mode 2 again before each call. The series overload does
             // not, and relies on the selection made in Initialize.
             byte num3 = DCX_UseCalibration(2U);
@@ -109,19 +102,12 @@ namespace SELSALIO.Driver.SensorManager
         }
         public bool Measure(out float X, out float Y, out float Z, int count)
         {
-            ushort frame = 60;
-            ushort frame1 = (ushort) (2 * (int) frame);
-            float num1 = 0;
-            float num2;
-            
             // Out parameters must be assigned before any return, so a failure leaves X, Y and Z at
             // 0.
-            Z = num2 = num1;
-            Y = num2 = num2;
-            X = num2;
-            float[] numArray1 = new float[count];
-            float[] numArray2 = new float[count];
-            float[] numArray3 = new float[count];
+            X = Y = Z = 0;
+            float[] x = new float[count];
+            float[] y = new float[count];
+            float[] z = new float[count];
             // A failed read aborts the whole series. The outputs stay 0 and no partial average is
             // returned.
             for (int index = 0; index < count; ++index)
@@ -136,13 +122,13 @@ namespace SELSALIO.Driver.SensorManager
                     uint num4 = DCX_GetDetailedError(out error);
                     return false;
                 }
-                numArray1[index] = X1 / 1000f;
-                numArray2[index] = Y1 / 1000f;
-                numArray3[index] = Z1 / 1000f;
+                x[index] = X1 / 1000f;
+                y[index] = Y1 / 1000f;
+                z[index] = Z1 / 1000f;
             }
-            X = AverageTrimmed(numArray1);
-            Y = AverageTrimmed(numArray2);
-            Z = AverageTrimmed(numArray3);
+            X = AverageTrimmed(x);
+            Y = AverageTrimmed(y);
+            Z = AverageTrimmed(z);
             return true;
         }
         /// <summary>
@@ -151,28 +137,27 @@ namespace SELSALIO.Driver.SensorManager
         /// </summary>
         internal static float AverageTrimmed(float[] values)
         {
-            float[] numArray = values;
-            float num1 = 0.0f;
-            float num2 = 0.0f;
-            float num3 = 10000f;
-            for (int index = 0; index < numArray.Length; ++index)
+            float sum = 0.0f;
+            float max = 0.0f;
+            float min = 10000f;
+            for (int index = 0; index < values.Length; ++index)
             {
-                num1 += numArray[index];
-                if ((double) num3 > (double) numArray[index])
-                    num3 = numArray[index];
-                if ((double) num2 < (double) numArray[index])
-                    num2 = numArray[index];
+                sum += values[index];
+                if (min > values[index])
+                    min = values[index];
+                if (max < values[index])
+                    max = values[index];
             }
             // Needs at least 5 readings so that 3 remain after trimming. Example: 1, 2, 3, 4, 10
             // gives (20 - 10 - 1) / 3 = 3; with fewer than 5 readings the plain mean is used.
-            if (numArray.Length >= 5)
+            if (values.Length >= 5)
             {
-                num1 = num1 - num2 - num3;
-                num1 /= (float) (numArray.Length - 2);
+                sum = sum - max - min;
+                sum /= values.Length - 2;
             }
             else
-                num1 /= (float) numArray.Length;
-            return num1;
+                sum /= values.Length;
+            return sum;
         }
         /// <summary>
         /// Passed by ref to DCX_Startup, so field order and types must match the native layout.
