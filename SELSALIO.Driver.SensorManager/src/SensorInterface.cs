@@ -28,7 +28,7 @@ namespace SELSALIO.Driver.SensorManager
         {
             _sensor_manager_VersionInfo = $"v{Assembly.GetExecutingAssembly().GetName().Version}";
 
-            _targetInterfaceName = $"SELSALIO.Driver.IPlugIn.ISensor";
+            _targetInterfaceName = "SELSALIO.Driver.IPlugIn.ISensor";
 
             _sensorList = new List<ISensor>();
         }
@@ -74,16 +74,14 @@ namespace SELSALIO.Driver.SensorManager
         Event
         */
 
-        private void Response(CommonEventArgs o)
+        private void Response(CommonEventArgs response)
         {
             // The request object itself is modified and sent back.
-            CommonEventArgs response = o;
-
             response.Source = EventModule.MD_Sensor_Manager;
 
             response.Destination = EventModule.MD_UI_Manager;
 
-            response.EventTarget = (EventTarget)(5);
+            response.EventTarget = EventTarget.Target_Resonse;
 
             InvokeDriverEvent(response);
         }

@@ -13,7 +13,7 @@ namespace SELSALIO.Driver.SensorManager
         [DllImport("ExternalLibrary\\dcxmtr.dll")]
         public static extern byte DCX_Authorize(string key);
         [DllImport("ExternalLibrary\\dcxmtr.dll")]
-        public static extern byte DCX_Startup(ref SpyderX.DCX_VendorData_S vendorData, ushort pid);
+        public static extern byte DCX_Startup(ref DCX_VendorData_S vendorData, ushort pid);
         [DllImport("ExternalLibrary\\dcxmtr.dll")]
         public static extern void DCX_Shutdown();
         [DllImport("ExternalLibrary\\dcxmtr.dll")]
@@ -34,7 +34,7 @@ namespace SELSALIO.Driver.SensorManager
         private string FormatErrorCode(uint o) => StringTable.Get(364) + o.ToString(StringTable.Get(408));
         public bool Initialize()
         {
-            SpyderX.DCX_VendorData_S vendorData = new SpyderX.DCX_VendorData_S();
+            DCX_VendorData_S vendorData = new DCX_VendorData_S();
             // 2560 is passed as the pid argument of DCX_Startup.
             byte num = DCX_Startup(ref vendorData, 2560);
             if (num != 1)
