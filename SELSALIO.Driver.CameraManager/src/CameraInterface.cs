@@ -29,9 +29,9 @@ namespace SELSALIO.Driver.CameraManager
         public void Initialize(Assembly assembly)
         {
             var types = assembly.GetTypes();
-            foreach (var y in types)
+            foreach (var type in types)
             {
-                if (y.FullName.Contains(serviceTypeName))
+                if (type.FullName.Contains(serviceTypeName))
                 {
                     this.wbService = new CameraWBService(this);
                 }
@@ -237,11 +237,10 @@ namespace SELSALIO.Driver.CameraManager
         {
             // The incoming object is retagged in place, so the sender's instance is altered before
             // subscribers see it.
-            var EventInfo = (eventInfo);
-            EventInfo.Source = EventModule.MD_Camera_Manager;
-            EventInfo.Destination = EventModule.MD_UI_Manager;
-            EventInfo.EventTarget = EventTarget.UI_UPDATE;
-            RaiseEvent(EventInfo);
+            eventInfo.Source = EventModule.MD_Camera_Manager;
+            eventInfo.Destination = EventModule.MD_UI_Manager;
+            eventInfo.EventTarget = EventTarget.UI_UPDATE;
+            RaiseEvent(eventInfo);
         }
         private void RaiseEvent(CommonEventArgs e)
         {

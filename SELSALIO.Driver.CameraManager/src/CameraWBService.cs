@@ -25,15 +25,15 @@ namespace SELSALIO.Driver.CameraManager
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_CameraSetup", CallingConvention = CallingConvention.Cdecl)]
         private static extern int WBS_CameraSetup();
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_DetectMonitor", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int WBS_DetectMonitor(CameraWBService.WallInfo wallInfo, int curRowIdx, int curColIdx);
+        private static extern int WBS_DetectMonitor(WallInfo wallInfo, int curRowIdx, int curColIdx);
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_DetectReflect", CallingConvention = CallingConvention.Cdecl)]
         private static extern int WBS_DetectReflect();
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_Measure", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int WBS_Measure(CameraWBService.WallInfo wallInfo);
+        private static extern int WBS_Measure(WallInfo wallInfo);
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_Close", CallingConvention = CallingConvention.Cdecl)]
         private static extern int WBS_Close();
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_DetectMonitorMulti", CallingConvention = CallingConvention.Cdecl)]
-        private static extern int WBS_DetectMonitorMulti(CameraWBService.WallInfo wallInfo, int imageIdx);
+        private static extern int WBS_DetectMonitorMulti(WallInfo wallInfo, int imageIdx);
         [DllImport("lgwbservice.dll", EntryPoint = "WBS_DetectReflectAdaptive", CallingConvention = CallingConvention.Cdecl)]
         private static extern int WBS_DetectReflectAdaptive();
 
@@ -193,10 +193,10 @@ namespace SELSALIO.Driver.CameraManager
         }
 
         // 공유메모리 쓰레드 호출 함수
-        private void SharedDataWorker_DoWork(object o, DoWorkEventArgs v)
+        private void SharedDataWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             // 공유메모리 오픈
-            BackgroundWorker backgroundWorker = o as BackgroundWorker;
+            BackgroundWorker backgroundWorker = sender as BackgroundWorker;
             // The mapping is opened, not created, so the native side must already provide it. If
             // it does not, OpenExisting throws and the worker ends, since no RunWorkerCompleted
             // handler is attached here.
@@ -211,7 +211,7 @@ namespace SELSALIO.Driver.CameraManager
                 // 작업 취소여부 확인
                 if (backgroundWorker.CancellationPending)
                 {
-                    v.Cancel = true;
+                    e.Cancel = true;
                     return;
                 }
                 // 공유메모리 데이터 추출
@@ -268,7 +268,7 @@ namespace SELSALIO.Driver.CameraManager
             int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
-                CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
+                WallInfo wbInfo = new WallInfo
                 {
                     row = args.WallInfo.row,
                     col = args.WallInfo.col,
@@ -303,7 +303,7 @@ namespace SELSALIO.Driver.CameraManager
             int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
-                CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
+                WallInfo wbInfo = new WallInfo
                 {
                     row = args.WallInfo.row,
                     col = args.WallInfo.col,
@@ -327,7 +327,7 @@ namespace SELSALIO.Driver.CameraManager
             int num = CameraManagerObject.WBS_RETURN_UNKNOWN_ERROR;
             try
             {
-                CameraWBService.WallInfo wbInfo = new CameraWBService.WallInfo
+                WallInfo wbInfo = new WallInfo
                 {
                     row = args.WallInfo.row,
                     col = args.WallInfo.col,
