@@ -215,17 +215,25 @@ namespace SELSALIO.Driver.CameraManager
                     return;
                 }
                 // 공유메모리 데이터 추출
-                using (MemoryMappedViewStream headerStream = this.sharedMemory.CreateViewStream(0L, 800L))
-                using (MemoryMappedViewStream imageStream = this.sharedMemory.CreateViewStream(800L, 720000L))
-                {
-                    headerStream.Read(this.headerBuffer, 0, 800);
-                    imageStream.Read(this.imageBuffer, 0, 720000);
-                }
+                ReadBuffers(this.sharedMemory);
                 commonEventArgs.Result = this.headerBuffer;
                 commonEventArgs.Result2 = this.imageBuffer;
                 this.cameraInterface.Response(commonEventArgs);
                 // The 10 ms pause caps streaming at roughly 100 frames per second.
                 Thread.Sleep(10);
+            }
+        }
+        /// <summary>
+        /// Copies the header and the image out of the mapping into the reused buffers, through
+        /// views that are closed again after the read.
+        /// </summary>
+        private void ReadBuffers(MemoryMappedFile mapping)
+        {
+            using (MemoryMappedViewStream headerStream = mapping.CreateViewStream(0L, 800L))
+            using (MemoryMappedViewStream imageStream = mapping.CreateViewStream(800L, 720000L))
+            {
+                headerStream.Read(this.headerBuffer, 0, 800);
+                imageStream.Read(this.imageBuffer, 0, 720000);
             }
         }
         /// <summary>
@@ -237,11 +245,8 @@ namespace SELSALIO.Driver.CameraManager
             // This mapping is closed after the read; the worker's, in the sharedMemory field, stays
             // open.
             using (MemoryMappedFile sharedMemory = MemoryMappedFile.OpenExisting(lKHCpspx5c2gMxonRZ.LUgJt3nLIoZdcBxJGU.eXeQ6Xrbl(572)))
-            using (MemoryMappedViewStream headerStream = sharedMemory.CreateViewStream(0L, 800L))
-            using (MemoryMappedViewStream imageStream = sharedMemory.CreateViewStream(800L, 720000L))
             {
-                headerStream.Read(this.headerBuffer, 0, 800);
-                imageStream.Read(this.imageBuffer, 0, 720000);
+                ReadBuffers(sharedMemory);
             }
             CommonEventArgs obj = new CommonEventArgs();
             obj.Feature = lKHCpspx5c2gMxonRZ.LUgJt3nLIoZdcBxJGU.eXeQ6Xrbl(602);
