@@ -11,6 +11,9 @@ namespace SELSALIO.Driver.SensorManager
     /// </summary>
     public class Ca210Sensor : ISensor
     {
+        // The class id of the CA200Srvr COM server.
+        private static readonly Guid _ca200ClassId = new Guid("76C283D3-AFB2-4468-9A83-41C4ADB13D2C");
+
         private Ca200 _ca200;
         private Ca _ca;
         private Probe _probe;
@@ -29,7 +32,7 @@ namespace SELSALIO.Driver.SensorManager
                 {
                     // Created from its CLSID, so the CA200Srvr COM server must be registered on
                     // this machine.
-                    _ca200 = (Ca200)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("76C283D3-AFB2-4468-9A83-41C4ADB13D2C")));
+                    _ca200 = (Ca200)Activator.CreateInstance(Marshal.GetTypeFromCLSID(_ca200ClassId));
                     _ca200.AutoConnect();
                     _ca = _ca200.SingleCa;
                     _probe = _ca.SingleProbe;
@@ -50,7 +53,7 @@ namespace SELSALIO.Driver.SensorManager
                     _ca.RemoteMode = 1;
 
                     Marshal.ReleaseComObject(_ca200);
-                    _ca200 = (Ca200)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("76C283D3-AFB2-4468-9A83-41C4ADB13D2C")));
+                    _ca200 = (Ca200)Activator.CreateInstance(Marshal.GetTypeFromCLSID(_ca200ClassId));
 
                     _ca200.AutoConnect();
                     _ca = _ca200.SingleCa;
